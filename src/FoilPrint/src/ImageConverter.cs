@@ -192,6 +192,7 @@ namespace FoilPrint106
                     temp1 = Convert.ToByte((temp1 >> (shift)) & 255);
                     fileBytesArray[AddrImage + i * Xbyte + start] = Convert.ToByte(temp + temp1);
                 }
+                fileBytesArray[AddrImage + i * Xbyte + Xrbyte - 1] = Convert.ToByte((fileBytesArray[AddrImage + i * Xbyte + Xrbyte - 1] << (8 - shift)) & 255);
             }
         }
 
@@ -249,7 +250,7 @@ namespace FoilPrint106
             }
 
             // Поворот битмап кратно 4
-            int shift = Xbyte * 8 - Xbit;
+            int shift = Xbyte * 8 - Xbit + 1;   // pixel x stands in row Xbyte * 8 - x above
             if (shift != 0)
             {
                 for (int j = 0; j < Xbit; j++)
