@@ -55,6 +55,7 @@ int CreateDevice(DispatchFunc cbProto, ErrorFunc cbError)
     fprintf(stderr, "foil_print_usb: CreateDevice\n");
     dispatch = cbProto;
     error = cbError;
+    configured = parameters = dataOn = temperature = 0;   /* a new connection starts from what it is sent */
     return 0;
 }
 
