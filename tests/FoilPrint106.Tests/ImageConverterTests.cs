@@ -96,11 +96,11 @@ namespace FoilPrint106.Tests
         [Fact]
         public void Rotate_180_turns_the_picture_over()
         {
-            var (converter, file) = Analysed(10, 4, (1, 0));
+            var (converter, file) = Analysed(20, 4, (1, 0), (9, 1));   // three bytes a row, the last one half used
 
             converter.RotateImage180(file);
 
-            Assert.Equal(new[] { 3 * 10000 + 8 }, BlackPixels(file, 4, 32, 4));
+            Assert.Equal(new[] { 2 * 10000 + 10, 3 * 10000 + 18 }, BlackPixels(file, 4, 32, 4));
         }
 
         [Fact]

@@ -167,7 +167,7 @@ namespace FoilPrint106
             // Reverse bytes
             for (int i = 0; i < Ybit; i++)
             {
-                for (int j = 0; j < Xrbyte / 2; j++)
+                for (int j = 0; j < (Xrbyte + 1) / 2; j++)   // the middle byte of an odd count is flipped in place
                 {
                     int start = j;
                     int end = Xrbyte - j - 1;
