@@ -17,7 +17,7 @@ namespace FoilPrint106.Tests
         /// <summary>20 x 3 pixels, one black pixel at x 2 in the middle row.</summary>
         private static readonly byte[] Picture = Bmp.Make(20, 3, (x, row) => x == 2 && row == 1);
 
-        private static bool PreviewBit(FormHarness form, int x, int row) =>
+        private static bool PreviewBit(int x, int row) =>
             Bmp.Bit(File.ReadAllBytes("preview.tmp"), Header + row * Stride106, x);
 
         [Fact]
@@ -125,7 +125,7 @@ namespace FoilPrint106.Tests
 
                 Assert.NotNull(form.Get<PictureBox>("picBoxImage").Image);
                 Assert.True(form.Get<Button>("btnRotate90deg").Enabled);
-                Assert.True(PreviewBit(form, 2, 1));
+                Assert.True(PreviewBit(2, 1));
 
                 var colour = Path.Combine(form.Dir.Dir, "colour.bmp");
                 using (var bitmap = new Bitmap(4, 4))
@@ -147,20 +147,20 @@ namespace FoilPrint106.Tests
                 form.LoadPicture(Picture);
 
                 form.Click("btnRotate90deg");
-                Assert.True(PreviewBit(form, 1, 17));
+                Assert.True(PreviewBit(1, 17));
 
                 form.Get<CheckBox>("ChkNegative").Checked = true;
-                Assert.False(PreviewBit(form, 1, 17));
-                Assert.True(PreviewBit(form, 0, 17));
+                Assert.False(PreviewBit(1, 17));
+                Assert.True(PreviewBit(0, 17));
 
                 var dialogs = form.Click("btnOffset", "200", null, "2");
 
                 Assert.Contains("Input data value is wrong. Offset = 0-106 mm", dialogs[1]);
                 Assert.Equal(3, dialogs.Count);
                 Assert.Equal("2", form.Get<TextBox>("txtOffsetInMm").Text);
-                Assert.False(PreviewBit(form, 0, 17));
-                Assert.True(PreviewBit(form, 48, 17));
-                Assert.False(PreviewBit(form, 49, 17));
+                Assert.False(PreviewBit(0, 17));
+                Assert.True(PreviewBit(48, 17));
+                Assert.False(PreviewBit(49, 17));
             }
         }
 
