@@ -44,7 +44,7 @@ namespace FoilPrint106.Tests
             using (var form = new FormHarness(dir =>
                    {
                        new IniSettings();
-                       dir.Write("DefaultPrinter.sys", File.ReadAllLines(dir.File("DefaultPrinter.sys")).Select(l => l.Replace("MAX_LINE=300", "MAX_LINE=" + set)).ToArray());
+                       dir.Copy("DefaultPrinter.sys", "DefaultPrinter.sys", ("MAX_LINE=300", "MAX_LINE=" + set));
                    }))
                 Assert.Contains("MAX_LINE=" + kept, File.ReadAllLines(form.Dir.File("DefaultPrinter.sys")));
         }
@@ -101,8 +101,7 @@ namespace FoilPrint106.Tests
                    {
                        new IniSettings();
                        dir.Write("FP106.glb", "[Printers]", "Default Printer=DefaultPrinter.sys", "Big Printer=Big.sys");
-                       dir.Write("Big.sys", File.ReadAllLines(dir.File("DefaultPrinter.sys"))
-                           .Select(l => l.Replace("MAX_LINE=300", "MAX_LINE=400").Replace("MIN_TEMPERATURE=20", "MIN_TEMPERATURE=33")).ToArray());
+                       dir.Copy("DefaultPrinter.sys", "Big.sys", ("MAX_LINE=300", "MAX_LINE=400"), ("MIN_TEMPERATURE=20", "MIN_TEMPERATURE=33"));
                    }))
             {
                 form.Online();

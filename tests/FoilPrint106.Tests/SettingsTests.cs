@@ -31,10 +31,8 @@ namespace FoilPrint106.Tests
             {
                 new IniSettings();
                 dir.Write("FP106.glb", "[Printers]", "Default Printer=DefaultPrinter.sys", "Big Printer=Big.sys");
-                dir.Write("Big.sys", File.ReadAllLines(dir.File("DefaultPrinter.sys"))
-                    .Select(l => l.Replace("MAX_LINE=300", "MAX_LINE=400").Replace("MIN_TEMPERATURE=20", "MIN_TEMPERATURE=33")).ToArray());
-                dir.Write("FP106.fpc", File.ReadAllLines(dir.File("FP106.fpc"))
-                    .Select(l => l.Replace("Heating_power=50", "Heating_power=70").Replace("Language=English", "Language=Russian")).ToArray());
+                dir.Copy("DefaultPrinter.sys", "Big.sys", ("MAX_LINE=300", "MAX_LINE=400"), ("MIN_TEMPERATURE=20", "MIN_TEMPERATURE=33"));
+                dir.Copy("FP106.fpc", "FP106.fpc", ("Heating_power=50", "Heating_power=70"), ("Language=English", "Language=Russian"));
 
                 var settings = new IniSettings();
                 settings.LoadSysConfig(1);

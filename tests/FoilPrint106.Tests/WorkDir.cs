@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -30,6 +31,11 @@ namespace FoilPrint106.Tests
         public string File(string name) => Dir + "\\" + name;
 
         public void Write(string name, params string[] lines) => System.IO.File.WriteAllLines(File(name), lines);
+
+        /// <summary>Writes the program's file source again as target, with each (old, new) text replaced.</summary>
+        public void Copy(string source, string target, params (string old, string @new)[] changes) =>
+            Write(target, System.IO.File.ReadAllLines(File(source))
+                .Select(line => changes.Aggregate(line, (text, change) => text.Replace(change.old, change.@new))).ToArray());
 
         public void Dispose()
         {
