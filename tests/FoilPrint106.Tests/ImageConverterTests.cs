@@ -112,6 +112,10 @@ namespace FoilPrint106.Tests
 
             var row1 = BlackPixels(tmp, Stride106, 2496, 3).Where(p => p / 10000 == 1).Select(p => p % 10000);
             Assert.Equal(Enumerable.Range(0, 20).Where(x => x != 2), row1);
+
+            var (converter16, file16) = Analysed(16, 3, (2, 1));   // the last byte of a row is a whole one
+            var tmp16 = converter16.TempConvertionImage(file16, new ImageConverter.ConvertionParams { typeHead = 1, isInvert = true });
+            Assert.Equal(Enumerable.Range(0, 16).Where(x => x != 2), BlackPixels(tmp16, Stride106, 2496, 3).Where(p => p / 10000 == 1).Select(p => p % 10000));
         }
 
         [Fact]
@@ -122,6 +126,9 @@ namespace FoilPrint106.Tests
             var tmp = converter.TempConvertionImage(file, new ImageConverter.ConvertionParams { typeHead = 1, offset = 3 });
 
             Assert.Equal(new[] { 1 * 10000 + 26 }, BlackPixels(tmp, Stride106, 2496, 3));
+
+            var head57 = converter.TempConvertionImage(file, new ImageConverter.ConvertionParams { typeHead = 0, offset = 200 });   // past the narrow head
+            Assert.Empty(BlackPixels(head57, 168, 1344, 3));
         }
 
         [Fact]

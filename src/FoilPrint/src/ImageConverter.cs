@@ -291,10 +291,10 @@ namespace FoilPrint106
                 newBitMap[36] = Convert.ToByte(Ybyte * Xbit / 65536);
             }
 
-            newBitMap[2] = Convert.ToByte(newbitMatrix.Length & 255);
-            newBitMap[3] = Convert.ToByte((newbitMatrix.Length >> 8) & 255);
-            newBitMap[4] = Convert.ToByte((newbitMatrix.Length >> 16) & 255);
-            newBitMap[5] = Convert.ToByte((newbitMatrix.Length >> 24) & 255);
+            newBitMap[2] = Convert.ToByte(newBitMap.Length & 255);
+            newBitMap[3] = Convert.ToByte((newBitMap.Length >> 8) & 255);
+            newBitMap[4] = Convert.ToByte((newBitMap.Length >> 16) & 255);
+            newBitMap[5] = Convert.ToByte((newBitMap.Length >> 24) & 255);
 
             fileBytesArray =  newBitMap.ToArray();
         }
@@ -391,7 +391,7 @@ namespace FoilPrint106
         // Инвентирование битмапа
         private void Inversion(byte[,] inMatrix, int X, int Y)
         {
-            int bmask = (255 << (8 - axisRedefine.Xbit % 8));
+            int bmask = axisRedefine.Xbit % 8 > 0 ? (255 << (8 - axisRedefine.Xbit % 8)) : 255;   // a whole last byte is inverted whole
 
             for (int j = 0; j < Y; j++)
             {
@@ -412,7 +412,7 @@ namespace FoilPrint106
 
             for (int j = 0; j < Y; j++)
             {
-                for (int i = 0; i < PixByteShift; i++)
+                for (int i = 0; i < Math.Min(PixByteShift, X); i++)
                 {
                     MatrixOut[i,j] = 0;
                 }
