@@ -307,7 +307,7 @@ namespace FoilPrint106
         /// <param name="path">File path.</param>
         private void LoadLangListConfig (string path)
         {
-            var linesFile = File.ReadAllLines(path).Skip(1).ToArray();
+            var linesFile = File.ReadAllLines(path).Skip(1).Where(line => line.Split('=').Length == 2).ToArray();   // blank and other lines are no language
 
             this.langListStruct = new LangListStruct[linesFile.Length];
 
@@ -351,7 +351,7 @@ namespace FoilPrint106
 
                 this.langControlsStruct.Font               = readIni.IniReadValue(langIndex, "Font");
 
-                this.langControlsStruct.FontSize           = Convert.ToInt32(readIni.IniReadValue(langIndex, "FontSize"));
+                this.langControlsStruct.FontSize           = int.TryParse(readIni.IniReadValue(langIndex, "FontSize"), out var fontSize) ? fontSize : 8;   // 8: the size the program's own language files give
 
                 this.langControlsStruct.LabPrinterType     = readIni.IniReadValue(langIndex, "LabPrinterType");
 

@@ -11,9 +11,9 @@ namespace FoilPrint106
     public class IniSettings
     {
         /// <summary>
-        /// System file variable.
+        /// System file variable: DefaultPrinter.sys, then the printer's file last loaded.
         /// </summary>
-        private readonly IniFile iniSysFile;
+        private IniFile iniSysFile;
 
         /// <summary>
         /// Settings file variable.
@@ -328,6 +328,8 @@ namespace FoilPrint106
         public void CorrectionMaxLine(int maxLine)
         {
             this.iniSysFile.IniWriteValue("Setup", "MAX_LINE", maxLine.ToString());
+
+            this.systemStruct.MAX_LINE = maxLine;
         }
 
         /// <summary>
@@ -336,7 +338,7 @@ namespace FoilPrint106
         /// <param name="path">File path.</param>
         private void LoadPrintersConfig(string path)
         {
-            var linesFile = File.ReadAllLines(path).Skip(1).ToArray();
+            var linesFile = File.ReadAllLines(path).Skip(1).Where(line => line.Split('=').Length == 2).ToArray();   // blank and other lines are no printer
 
             this.printersListStruct = new PrinterStruct[linesFile.Length];
 
@@ -397,6 +399,8 @@ namespace FoilPrint106
             else
             {
                 var loadDataIni = new IniFile(sysFileDataPath);
+
+                this.iniSysFile = loadDataIni;
 
                 this.systemStruct.CURRENT_HOR = Convert.ToInt32(loadDataIni.IniReadValue("Setup", "CURRENT_HOR"));
 
