@@ -264,7 +264,9 @@ namespace FoilPrint106
 
             try
             {
+                var previousImage = picBoxImage.Image;
                 picBoxImage.Image = Image.FromFile(fileName);
+                previousImage?.Dispose();
                 picBoxImage.Image.RotateFlip(RotateFlipType.Rotate270FlipNone);
                 fileBytesArray = File.ReadAllBytes(fileName);
             }
@@ -399,7 +401,7 @@ namespace FoilPrint106
         {
             if (txtOffsetMm.Text == "") return false;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
-            var val = Convert.ToDouble(txtOffsetMm.Text);
+            if (!double.TryParse(txtOffsetMm.Text, out var val)) return false;
             txtOffsetMm.Text = Convert.ToString(val, CultureInfo.InvariantCulture);
             if (val <= 106 && val >= 0) return true;
             MessageBox.Show(iniLocale.GetCurrentLocaleData.TextInfo5, iniLocale.GetCurrentLocaleData.TextInfo1, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -481,7 +483,9 @@ namespace FoilPrint106
             };
             tempBytesArray = imageConverter.TempConvertionImage(temp.ToArray(), p);
             File.WriteAllBytes(tempFileName, tempBytesArray);
-            picBoxImage.Image = Image.FromFile(tempFileName);
+            var previousImage = picBoxImage.Image;
+            picBoxImage.Image = Image.FromStream(new MemoryStream(File.ReadAllBytes(tempFileName)));   // holds no lock on the file
+            previousImage?.Dispose();
             picBoxImage.Image.RotateFlip(RotateFlipType.Rotate270FlipNone);
             picBoxImage.Refresh();
             btnToPrinter.Enabled = true;
@@ -514,6 +518,10 @@ namespace FoilPrint106
             {
                 ToolStripStatusLabel2.Text = iniLocale.GetCurrentLocaleData.TextInfo7;
             }
+            else if (state.StatusPrinting == 1)
+            {
+                ToolStripStatusLabel2.Text = iniLocale.GetCurrentLocaleData.TextInfo10;
+            }
             else if (state.StateStart == 1 && state.DataON == 0)
             {
                 ToolStripStatusLabel2.Text = iniLocale.GetCurrentLocaleData.TextInfo8;
@@ -521,10 +529,6 @@ namespace FoilPrint106
             else if (state.StateStart == 1 && state.DataON == 1)
             {
                 ToolStripStatusLabel2.Text = iniLocale.GetCurrentLocaleData.TextInfo9;
-            }
-            else if (state.StatusPrinting == 1)
-            {
-                ToolStripStatusLabel2.Text = iniLocale.GetCurrentLocaleData.TextInfo10;
             }
 
             btnToPrinter.Enabled = !Convert.ToBoolean(state.StatusPrinting);
@@ -641,13 +645,13 @@ namespace FoilPrint106
             };
             var labName = new Label
             {
-                Text = "Device: " + statusFoilPrint.FoilPrintVer.Substring(0, 12),
+                Text = "Device: " + (statusFoilPrint.FoilPrintVer ?? "").PadRight(24).Substring(0, 12),
                 Location = new Point(110, 10),
                 Size = new Size(400, 15)
             };
             var labVersion = new Label
             {
-                Text = "Version: " + statusFoilPrint.FoilPrintVer.Substring(12, 12),
+                Text = "Version: " + (statusFoilPrint.FoilPrintVer ?? "").PadRight(24).Substring(12, 12),
                 Location = new Point(110, 30),
                 Size = new Size(400, 15)
             };
@@ -746,7 +750,7 @@ namespace FoilPrint106
 
         private bool CheckTextFields()
         {
-            if (Convert.ToInt32(txtHeatingPower.Text) < 10 || Convert.ToInt32(txtHeatingPower.Text) > 100 || Convert.ToInt32(txtPressure.Text) < 1 || Convert.ToInt32(txtPressure.Text) > 100 || Convert.ToInt32(txtSpeed.Text) < 10 || Convert.ToInt32(txtSpeed.Text) > 100)
+            if (!int.TryParse(txtHeatingPower.Text, out var heatingPower) || heatingPower < 10 || heatingPower > 100 || !int.TryParse(txtPressure.Text, out var pressure) || pressure < 1 || pressure > 100 || !int.TryParse(txtSpeed.Text, out var speed) || speed < 10 || speed > 100)
             {
                 MessageBox.Show(iniLocale.GetCurrentLocaleData.TextInfo4, iniLocale.GetCurrentLocaleData.TextInfo1, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
@@ -782,11 +786,17 @@ namespace FoilPrint106
                     return;
                 }
 
+                if (!int.TryParse(txtHeatingPower.Text, out var heatingPower) || !int.TryParse(txtPressure.Text, out var pressure) || !int.TryParse(txtSpeed.Text, out var speed))
+                {
+                    MessageBox.Show(iniLocale.GetCurrentLocaleData.TextInfo4, iniLocale.GetCurrentLocaleData.TextInfo1, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
+
                 var settings = new IniSettings.SettingsStruct
                 {
-                    HeatingPower = Convert.ToInt32(txtHeatingPower.Text),
-                    Pressure = Convert.ToInt32(txtPressure.Text),
-                    Speed = Convert.ToInt32(txtSpeed.Text),
+                    HeatingPower = heatingPower,
+                    Pressure = pressure,
+                    Speed = speed,
                     VerticalOffset = Convert.ToInt32(Convert.ToDouble(txtOffsetInMm.Text) * 11.8 / 4.0),
                     Negative = Convert.ToInt32(ChkNegative.Checked),
                     Language = Convert.ToString(cmbLanguage.SelectedItem),
@@ -829,11 +839,11 @@ namespace FoilPrint106
 
         private void FoilPrint106_FormClosing(object sender, FormClosingEventArgs e)
         {
-            var n = new IniSettings.SettingsStruct
+            var n = new IniSettings.SettingsStruct   // an empty field keeps the value it was loaded with
             {
-                HeatingPower = Convert.ToInt32(txtHeatingPower.Text),
-                Pressure = Convert.ToInt32(txtPressure.Text),
-                Speed = Convert.ToInt32(txtSpeed.Text),
+                HeatingPower = int.TryParse(txtHeatingPower.Text, out var heatingPower) ? heatingPower : iniSettings.GetSettings.HeatingPower,
+                Pressure = int.TryParse(txtPressure.Text, out var pressure) ? pressure : iniSettings.GetSettings.Pressure,
+                Speed = int.TryParse(txtSpeed.Text, out var speed) ? speed : iniSettings.GetSettings.Speed,
                 VerticalOffset = Convert.ToInt32(Convert.ToDouble(txtOffsetInMm.Text) * 11.8 / 4.0),
                 Negative = Convert.ToInt32(ChkNegative.Checked),
                 Language = Convert.ToString(cmbLanguage.SelectedItem),

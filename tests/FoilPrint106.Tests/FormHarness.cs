@@ -86,6 +86,7 @@ namespace FoilPrint106.Tests
                         handled = dialog;
                         ticks = 0;
                         if (dialog == null) return;
+                        dialog.VisibleChanged += (s, a) => handled = null;   // shown again: a new answer
                         box = (Control) dialog.Controls.OfType<TextBox>().FirstOrDefault()
                               ?? dialog.Controls.OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).Skip(1).FirstOrDefault();   // Mono's file dialog: file name
                         answer = seen.Count < answers.Length ? answers[seen.Count] : null;

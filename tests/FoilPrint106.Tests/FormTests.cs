@@ -152,10 +152,10 @@ namespace FoilPrint106.Tests
                 Assert.False(PreviewBit(1, 17));
                 Assert.True(PreviewBit(0, 17));
 
-                var dialogs = form.Click("btnOffset", "200", null, "2");
+                var dialogs = form.Click("btnOffset", "200", null, ".", "2");
 
                 Assert.Contains("Input data value is wrong. Offset = 0-106 mm", dialogs[1]);
-                Assert.Equal(3, dialogs.Count);
+                Assert.Equal(4, dialogs.Count);   // "." is no number: the dialog again
                 Assert.Equal("2", form.Get<TextBox>("txtOffsetInMm").Text);
                 Assert.False(PreviewBit(0, 17));
                 Assert.True(PreviewBit(48, 17));
@@ -185,6 +185,8 @@ namespace FoilPrint106.Tests
                 form.LoadPicture(Picture);
 
                 form.Get<TextBox>("txtHeatingPower").Text = "5";
+                Assert.Contains("Heating power = 10-100", form.Click("btnSaveSettings", (string) null).Single());
+                form.Get<TextBox>("txtHeatingPower").Text = "";
                 Assert.Contains("Heating power = 10-100", form.Click("btnSaveSettings", (string) null).Single());
                 Assert.DoesNotContain("SendCommand 0x0B", form.PrinterLog);
 
@@ -223,12 +225,16 @@ namespace FoilPrint106.Tests
 
                 form.Click("btnSaveDates", saved);
                 var refused = form.Click("btnSaveDates", Path.Combine(form.Dir.Dir, "job.txt"), null);
+                form.Get<TextBox>("txtSpeed").Text = "";
+                var empty = form.Click("btnSaveDates", Path.Combine(form.Dir.Dir, "empty.fpc"), null);
                 form.Get<TextBox>("txtHeatingPower").Text = "10";
                 form.Click("btnLoadDates", saved);
 
                 Assert.Contains("Heating_power=66", File.ReadAllLines(saved));
                 Assert.Contains("Selected file has wrong format", refused[1]);
                 Assert.False(File.Exists(Path.Combine(form.Dir.Dir, "job.txt")));
+                Assert.Contains("Speed = 10-100", empty[1]);
+                Assert.False(File.Exists(Path.Combine(form.Dir.Dir, "empty.fpc")));
                 Assert.Equal("66", form.Get<TextBox>("txtHeatingPower").Text);
             }
         }
@@ -257,10 +263,12 @@ namespace FoilPrint106.Tests
                 form.LoadPicture(Picture);
                 form.Click("btnToPrinter");
                 form.Get<TextBox>("txtHeatingPower").Text = "42";
+                form.Get<TextBox>("txtPressure").Text = "";
 
                 form.Form.Close();
 
                 Assert.Contains("Heating_power=42", File.ReadAllLines(form.Dir.File("FP106.fpc")));
+                Assert.Contains("Pressure=50", File.ReadAllLines(form.Dir.File("FP106.fpc")));   // the cleared field keeps its value
                 Assert.False(File.Exists("preview.tmp") || File.Exists("printing.tmp"));
             }
         }
