@@ -484,7 +484,7 @@ namespace FoilPrint106
             tempBytesArray = imageConverter.TempConvertionImage(temp.ToArray(), p);
             File.WriteAllBytes(tempFileName, tempBytesArray);
             var previousImage = picBoxImage.Image;
-            picBoxImage.Image = Image.FromStream(new MemoryStream(File.ReadAllBytes(tempFileName)));   // holds no lock on the file
+            picBoxImage.Image = Image.FromStream(new MemoryStream(tempBytesArray));   // the bytes just written: no lock on the file
             previousImage?.Dispose();
             picBoxImage.Image.RotateFlip(RotateFlipType.Rotate270FlipNone);
             picBoxImage.Refresh();
