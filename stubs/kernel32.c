@@ -1,6 +1,6 @@
 /*
  * Stand-in for kernel32's profile-string calls, for Mono on Linux, which has no kernel32.
- * IniFile (src/FoilPrint/src/Iniclass.cs) declares WritePrivateProfileString and
+ * IniFile (src/IniFile.cs) declares WritePrivateProfileString and
  * GetPrivateProfileString with UTF-16 strings; this library reads and writes the INI file
  * itself: plain "[Section]" and "key=value" lines, no blank lines, stored as UTF-8.
  * Built by stubs/stubs.targets as libkernel32.so beside the program.
