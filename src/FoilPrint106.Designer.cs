@@ -45,7 +45,7 @@ namespace FoilPrint106
             this.txtHeatingPower = new System.Windows.Forms.TextBox();
             this.LabHeatingPower = new System.Windows.Forms.Label();
             this.LabPrinterType = new System.Windows.Forms.Label();
-            this.cmdPrinters = new System.Windows.Forms.ComboBox();
+            this.cmbPrinters = new System.Windows.Forms.ComboBox();
             this.LabLanguage = new System.Windows.Forms.Label();
             this.cmbLanguage = new System.Windows.Forms.ComboBox();
             this.btnLoadDates = new System.Windows.Forms.Button();
@@ -397,16 +397,16 @@ namespace FoilPrint106
             this.LabPrinterType.TabIndex = 28;
             this.LabPrinterType.Text = "Printer Type";
             // 
-            // cmdPrinters
+            // cmbPrinters
             // 
-            this.cmdPrinters.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.cmdPrinters.FormattingEnabled = true;
-            this.cmdPrinters.Location = new System.Drawing.Point(11, 86);
-            this.cmdPrinters.Margin = new System.Windows.Forms.Padding(2);
-            this.cmdPrinters.Name = "cmdPrinters";
-            this.cmdPrinters.Size = new System.Drawing.Size(241, 21);
-            this.cmdPrinters.TabIndex = 27;
-            this.cmdPrinters.SelectedIndexChanged += new System.EventHandler(this.cmdPrinters_SelectedIndexChanged);
+            this.cmbPrinters.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.cmbPrinters.FormattingEnabled = true;
+            this.cmbPrinters.Location = new System.Drawing.Point(11, 86);
+            this.cmbPrinters.Margin = new System.Windows.Forms.Padding(2);
+            this.cmbPrinters.Name = "cmbPrinters";
+            this.cmbPrinters.Size = new System.Drawing.Size(241, 21);
+            this.cmbPrinters.TabIndex = 27;
+            this.cmbPrinters.SelectedIndexChanged += new System.EventHandler(this.cmbPrinters_SelectedIndexChanged);
             // 
             // LabLanguage
             // 
@@ -547,7 +547,7 @@ namespace FoilPrint106
             this.Controls.Add(this.LabLanguage);
             this.Controls.Add(this.cmbLanguage);
             this.Controls.Add(this.LabPrinterType);
-            this.Controls.Add(this.cmdPrinters);
+            this.Controls.Add(this.cmbPrinters);
             this.Controls.Add(this.gBoxSettings);
             this.Controls.Add(this.btnToPrinter);
             this.Controls.Add(this.gBoxPicture);
@@ -591,7 +591,7 @@ namespace FoilPrint106
         internal System.Windows.Forms.TextBox txtHeatingPower;
         internal System.Windows.Forms.Label LabHeatingPower;
         internal System.Windows.Forms.Label LabPrinterType;
-        internal System.Windows.Forms.ComboBox cmdPrinters;
+        internal System.Windows.Forms.ComboBox cmbPrinters;
         internal System.Windows.Forms.Label LabLanguage;
         internal System.Windows.Forms.ComboBox cmbLanguage;
         internal System.Windows.Forms.Button btnLoadDates;

@@ -67,8 +67,8 @@ namespace FoilPrint106
             var printers = iniSettings.GetPrintersArray();
             if (printers != null)
             {
-                cmdPrinters.Items.AddRange(printers.Select(x => (object) x.DefaultTitle).ToArray<object>());
-                cmdPrinters.SelectedIndex = cmdPrinters.Items.IndexOf(iniSettings.GetSettings.SelectPrinter);
+                cmbPrinters.Items.AddRange(printers.Select(x => (object) x.DefaultTitle).ToArray<object>());
+                cmbPrinters.SelectedIndex = cmbPrinters.Items.IndexOf(iniSettings.GetSettings.SelectPrinter);
             }
             imageConverter = new ImageConverter(MaxLineCheck(iniSettings.GetSystems.MAX_LINE));
         }
@@ -231,8 +231,8 @@ namespace FoilPrint106
                     break;
             }
 
-            var temp = new List<uint> { C_GETVERSION, C_APPLYCONFIGURATIONS, C_PARAMPRINT, C_GETSTATUS, C_STARTCONVERTAION, C_STARTPRINT, C_DATAIMAGECOMPLETE };
-            if (temp.Contains(cmd)) Log("Registered command: 0x{0:X2}\n", cmd);
+            var loggedCommands = new List<uint> { C_GETVERSION, C_APPLYCONFIGURATIONS, C_PARAMPRINT, C_GETSTATUS, C_STARTCONVERTAION, C_STARTPRINT, C_DATAIMAGECOMPLETE };
+            if (loggedCommands.Contains(cmd)) Log("Registered command: 0x{0:X2}\n", cmd);
         }
 
         private void printErrorInfo(byte dir, int code)
@@ -347,7 +347,7 @@ namespace FoilPrint106
                 Location = new Point(200, 100),
                 DialogResult = DialogResult.Cancel
             };
-            var labOOffset = new Label
+            var labOffset = new Label
             {
                 Text = "Offset:",
                 Location = new Point(70, 47),
@@ -359,7 +359,7 @@ namespace FoilPrint106
                 Location = new Point(130, 45),
                 Size = new Size(50, 15)
             };
-            txtOffsetMm.KeyPress += KeyPressEventHandler;
+            txtOffsetMm.KeyPress += txtOffsetMm_KeyPress;
             var labmm = new Label
             {
                 Text = "mm",
@@ -369,7 +369,7 @@ namespace FoilPrint106
 
             form.Controls.Add(buttonOk);
             form.Controls.Add(buttonCancel);
-            form.Controls.Add(labOOffset);
+            form.Controls.Add(labOffset);
             form.Controls.Add(txtOffsetMm);
             form.Controls.Add(labmm);
             form.CancelButton = buttonCancel;
@@ -387,7 +387,7 @@ namespace FoilPrint106
             }
         }
 
-        private void KeyPressEventHandler(object sender, KeyPressEventArgs e)
+        private void txtOffsetMm_KeyPress(object sender, KeyPressEventArgs e)
         {
             var tb = (TextBox) sender;
             var text = tb.Text;
@@ -661,19 +661,19 @@ namespace FoilPrint106
                 Location = new Point(110, 50),
                 Size = new Size(400, 15)
             };
-            var labL = new Label
+            var labCompany = new Label
             {
                 Text = "\"Qualevik\" LLC",
                 Location = new Point(110, 70),
                 Size = new Size(400, 15)
             };
-            var lab1 = new Label
+            var labSites = new Label
             {
                 Text = "qualevik.ru,   qualevik.com",
                 Location = new Point(110, 90),
                 Size = new Size(400, 15)
             };
-            var labArt = new Label
+            var labMadeIn = new Label
             {
                 Text = @"Made in Russia",
                 Location = new Point(110, 110),
@@ -690,17 +690,17 @@ namespace FoilPrint106
             form.Controls.Add(labVersion);
             form.Controls.Add(labName);
             form.Controls.Add(labType);
-            form.Controls.Add(labL);
-            form.Controls.Add(lab1);
-            form.Controls.Add(labArt);
+            form.Controls.Add(labCompany);
+            form.Controls.Add(labSites);
+            form.Controls.Add(labMadeIn);
             form.Controls.Add(labIcon);
             form.ShowDialog();
         }
 
         private void cmbLanguage_SelectedIndexChanged(object sender, EventArgs e)
         {
-            var ats = (ComboBox) sender;
-            iniLocale.LoadLocalLangConfig(ats.SelectedIndex);
+            var cb = (ComboBox) sender;
+            iniLocale.LoadLocalLangConfig(cb.SelectedIndex);
             ChangeLocale();
         }
 
@@ -729,7 +729,7 @@ namespace FoilPrint106
             ChkAirON.Text = lc.ChkAirON;
         }
 
-        private void cmdPrinters_SelectedIndexChanged(object sender, EventArgs e)
+        private void cmbPrinters_SelectedIndexChanged(object sender, EventArgs e)
         {
             var cb = (ComboBox) sender;
             iniSettings.LoadSysConfig(cb.SelectedIndex);
@@ -800,7 +800,7 @@ namespace FoilPrint106
                     VerticalOffset = Convert.ToInt32(Convert.ToDouble(txtOffsetInMm.Text) * 11.8 / 4.0),
                     Negative = Convert.ToInt32(ChkNegative.Checked),
                     Language = Convert.ToString(cmbLanguage.SelectedItem),
-                    SelectPrinter = Convert.ToString(cmdPrinters.SelectedItem),
+                    SelectPrinter = Convert.ToString(cmbPrinters.SelectedItem),
                     AirON = Convert.ToInt32(ChkAirON.Checked)
                 };
                 iniSettings.CreateCustomSettingsFile(settings, saveSettingsDialog.FileName);
@@ -817,7 +817,7 @@ namespace FoilPrint106
                 txtPressure.Text = n.Pressure.ToString();
                 txtSpeed.Text = n.Speed.ToString();
                 ChkNegative.Checked = Convert.ToBoolean(n.Negative);
-                cmdPrinters.SelectedItem = n.SelectPrinter;
+                cmbPrinters.SelectedItem = n.SelectPrinter;
                 cmbLanguage.SelectedItem = n.Language;
                 ChkAirON.Checked = Convert.ToBoolean(n.AirON);
                 txtOffsetInMm.Text = Convert.ToString(Convert.ToInt32(n.VerticalOffset * 4.0 / 11.8), CultureInfo.InvariantCulture);
@@ -831,7 +831,7 @@ namespace FoilPrint106
             txtPressure.Text = n.Pressure.ToString();
             txtSpeed.Text = n.Speed.ToString();
             ChkNegative.Checked = Convert.ToBoolean(n.Negative);
-            cmdPrinters.SelectedItem = n.SelectPrinter;
+            cmbPrinters.SelectedItem = n.SelectPrinter;
             cmbLanguage.SelectedItem = n.Language;
             txtOffsetInMm.Text = Convert.ToString(Convert.ToInt32(n.VerticalOffset * 4.0 / 11.8), CultureInfo.InvariantCulture);
             ChkAirON.Checked = Convert.ToBoolean(n.AirON);
@@ -847,7 +847,7 @@ namespace FoilPrint106
                 VerticalOffset = Convert.ToInt32(Convert.ToDouble(txtOffsetInMm.Text) * 11.8 / 4.0),
                 Negative = Convert.ToInt32(ChkNegative.Checked),
                 Language = Convert.ToString(cmbLanguage.SelectedItem),
-                SelectPrinter = Convert.ToString(cmdPrinters.SelectedItem),
+                SelectPrinter = Convert.ToString(cmbPrinters.SelectedItem),
                 AirON = Convert.ToInt32(ChkAirON.Checked)
             };
             iniSettings.CreateCustomSettingsFile(n, Directory.GetCurrentDirectory() + @"\FP106.fpc");

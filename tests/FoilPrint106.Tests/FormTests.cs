@@ -30,7 +30,7 @@ namespace FoilPrint106.Tests
                 Assert.Equal("Foil Print 106 v3.01", form.Form.Text);
                 Assert.Equal(new[] { "English", "Russian" }, form.Get<ComboBox>("cmbLanguage").Items.Cast<string>());
                 Assert.Equal("English", form.Get<ComboBox>("cmbLanguage").SelectedItem);
-                Assert.Equal("Default Printer", form.Get<ComboBox>("cmdPrinters").SelectedItem);
+                Assert.Equal("Default Printer", form.Get<ComboBox>("cmbPrinters").SelectedItem);
                 Assert.Equal("50", form.Get<TextBox>("txtHeatingPower").Text);
                 Assert.Equal("0", form.Get<TextBox>("txtOffsetInMm").Text);
             }
@@ -106,7 +106,7 @@ namespace FoilPrint106.Tests
             {
                 form.Online();
 
-                form.Get<ComboBox>("cmdPrinters").SelectedIndex = 1;
+                form.Get<ComboBox>("cmbPrinters").SelectedIndex = 1;
 
                 Assert.Contains("SendCommand 0xF2 len=19: 00 B8 88 60 EA 20 4E 2C 01 B8 88 90 01 7A 08 21 41 01 46", form.PrinterLog);
                 form.PumpUntil(() => form.Get<TextBox>("txtTemperature").Text == "33", "the new head temperature");
