@@ -173,8 +173,8 @@ namespace FoilPrint106
                     int end = Xrbyte - j - 1;
                     byte temp = fileBytesArray[AddrImage + i * Xbyte + start];
                     byte temp1 = fileBytesArray[AddrImage + i * Xbyte + end];
-                    fileBytesArray[AddrImage + i * Xbyte + start] = FlipBytes(temp1);
-                    fileBytesArray[AddrImage + i * Xbyte + end] = FlipBytes(temp);
+                    fileBytesArray[AddrImage + i * Xbyte + start] = FlipBits(temp1);
+                    fileBytesArray[AddrImage + i * Xbyte + end] = FlipBits(temp);
                 }
             }
             // Rotste Bits
@@ -437,7 +437,7 @@ namespace FoilPrint106
             {
                 for (int i = 0; i < TmpXbyte; i++)
                 {
-                    outImageArray[j * HighXRes + i ] = FlipBytes1(fileBytesArray[AddrTmp + j * TmpXbyte + i]);
+                    outImageArray[j * HighXRes + i ] = FlipBits(fileBytesArray[AddrTmp + j * TmpXbyte + i]);
                 }
             }
 
@@ -478,7 +478,7 @@ namespace FoilPrint106
             int Xsbyte = axisRedefine.Xbyte;
             axisRedefinePrint = new AxisRedefine();
 
-            byte[] fileOutTmpArray = ToPutHad(param.typeHead, AddrTmp, axisRedefine, axisRedefinePrint);
+            byte[] fileOutTmpArray = BuildBitmapHeader(param.typeHead, AddrTmp, axisRedefine, axisRedefinePrint);
 
 
 
@@ -535,7 +535,7 @@ namespace FoilPrint106
         #region Private Methods
 
         // Build bitmap header
-        public byte[] ToPutHad(int type, int addr, AxisRedefine axisRedifine, AxisRedefine axisRedifinePrint)
+        public byte[] BuildBitmapHeader(int type, int addr, AxisRedefine axisRedifine, AxisRedefine axisRedifinePrint)
         {
             int Ybit = maxLine;
             int Xbit = type == 0 ? 1344 : 2496;
@@ -621,14 +621,7 @@ namespace FoilPrint106
 
 
         // Reverse byte
-        byte FlipBytes1(byte inByte)
-        {
-            return Convert.ToByte(((inByte & 1) << 7) | ((inByte >> 1 & 1) << 6) | ((inByte >> 2 & 1) << 5) | ((inByte >> 3 & 1) << 4) |
-                                 ((inByte >> 4 & 1) << 3) | ((inByte >> 5 & 1) << 2) | ((inByte >> 6 & 1) << 1) | ((inByte >> 7 & 1)));
-        }
-
-        // Reverse byte
-        byte FlipBytes(byte inByte)
+        byte FlipBits(byte inByte)
         {
             return Convert.ToByte(((inByte >> 7 & 1)) | ((inByte >> 6 & 1) << 1) | ((inByte >> 5 & 1) << 2) | ((inByte >>4 & 1) << 3) |
                                  ((inByte >> 3 & 1) << 4) | ((inByte >> 2 & 1) << 5) | ((inByte >> 1 & 1) << 6) | ((inByte & 1) << 7));
