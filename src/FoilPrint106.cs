@@ -61,13 +61,13 @@ namespace FoilPrint106
             var lang = iniLocale.GetLanguageArray();
             if (lang != null)
             {
-                cmbLanguage.Items.AddRange(lang.Select(x => (object) x.Title).ToArray<object>());
+                cmbLanguage.Items.AddRange(lang.Select(x => x.Title).ToArray<object>());
                 cmbLanguage.SelectedIndex = cmbLanguage.Items.IndexOf(iniSettings.GetSettings.Language);
             }
             var printers = iniSettings.GetPrintersArray();
             if (printers != null)
             {
-                cmbPrinters.Items.AddRange(printers.Select(x => (object) x.DefaultTitle).ToArray<object>());
+                cmbPrinters.Items.AddRange(printers.Select(x => x.DefaultTitle).ToArray<object>());
                 cmbPrinters.SelectedIndex = cmbPrinters.Items.IndexOf(iniSettings.GetSettings.SelectPrinter);
             }
             imageConverter = new ImageConverter(MaxLineCheck(iniSettings.GetSystems.MAX_LINE));
@@ -252,8 +252,8 @@ namespace FoilPrint106
 
         private void btnLoadPicture_Click(object sender, EventArgs e)
         {
-            openBmpFileDialog.Title = $"Select file for convertation";
-            openBmpFileDialog.Filter = $"Bitmap files |*.bmp";
+            openBmpFileDialog.Title = "Select file for convertation";
+            openBmpFileDialog.Filter = "Bitmap files |*.bmp";
 
             if (openBmpFileDialog.ShowDialog() == DialogResult.OK)
             {
@@ -481,7 +481,7 @@ namespace FoilPrint106
                 offset = Convert.ToInt32(Convert.ToDouble(txtOffsetInMm.Text) * 11.8 / 4.0),
                 typeHead = statusFoilPrint.TypeHead
             };
-            tempBytesArray = imageConverter.TempConvertionImage(temp.ToArray(), p);
+            tempBytesArray = imageConverter.TempConvertionImage(temp, p);
             File.WriteAllBytes(tempFileName, tempBytesArray);
             var previousImage = picBoxImage.Image;
             picBoxImage.Image = Image.FromStream(new MemoryStream(tempBytesArray));   // the bytes just written: no lock on the file
@@ -707,7 +707,7 @@ namespace FoilPrint106
         private void ChangeLocale()
         {
             var lc = iniLocale.GetCurrentLocaleData;
-            btnLoadPicture.Font = btnLoadPicture.Font = btnLoadDates.Font = btnOffset.Font = btnRotate90deg.Font = btnToPrinter.Font = btnSaveDates.Font = btnSaveSettings.Font = gBoxPicture.Font = gBoxSettings.Font = LabPrintingDir.Font = LabHeatingPower.Font = LabPressure.Font = LabPrinterType.Font = LabSpeed.Font = LabTemperature.Font = ChkNegative.Font = ChkAirON.Font = new Font(lc.Font, (float) lc.FontSize);
+            btnLoadPicture.Font = btnLoadDates.Font = btnOffset.Font = btnRotate90deg.Font = btnToPrinter.Font = btnSaveDates.Font = btnSaveSettings.Font = gBoxPicture.Font = gBoxSettings.Font = LabPrintingDir.Font = LabHeatingPower.Font = LabPressure.Font = LabPrinterType.Font = LabSpeed.Font = LabTemperature.Font = ChkNegative.Font = ChkAirON.Font = new Font(lc.Font, lc.FontSize);
 
             btnLoadPicture.Text = lc.btnLoadPicture;
             btnInfo.Text = lc.btnInfo;
@@ -776,7 +776,7 @@ namespace FoilPrint106
 
         private void btnSaveDates_Click(object sender, EventArgs e)
         {
-            saveSettingsDialog.Filter = $"FPC (*.fpc)|*.fpc";
+            saveSettingsDialog.Filter = "FPC (*.fpc)|*.fpc";
             if (saveSettingsDialog.ShowDialog() == DialogResult.OK)
             {
                 var fileExt = Path.GetExtension(saveSettingsDialog.FileName);
@@ -809,7 +809,7 @@ namespace FoilPrint106
 
         private void btnLoadDates_Click(object sender, EventArgs e)
         {
-            openSettingsDialog.Filter = $"FPC (*.fpc)|*.fpc";
+            openSettingsDialog.Filter = "FPC (*.fpc)|*.fpc";
             if (openSettingsDialog.ShowDialog() == DialogResult.OK)
             {
                 var n = iniSettings.LoadCustomSettingsConfig(openSettingsDialog.FileName);

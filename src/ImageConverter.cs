@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.IO.Ports;
 
 
 namespace FoilPrint106
@@ -268,7 +267,7 @@ namespace FoilPrint106
             {
                 for (int i = 0; i < Ybyte; i++)
                 {
-                    newBitMap[AddrImage + j * Ybyte + i] = Convert.ToByte(newbitMatrix[i, j] & 255);
+                    newBitMap[AddrImage + j * Ybyte + i] = newbitMatrix[i, j];
                 }
             }
 
@@ -296,7 +295,7 @@ namespace FoilPrint106
             newBitMap[4] = Convert.ToByte((newBitMap.Length >> 16) & 255);
             newBitMap[5] = Convert.ToByte((newBitMap.Length >> 24) & 255);
 
-            fileBytesArray =  newBitMap.ToArray();
+            fileBytesArray = newBitMap;
         }
 
 
@@ -490,7 +489,7 @@ namespace FoilPrint106
             {
                 for (int j = 0; j < XbyteReal; j++)
                 {
-                    fileOutTmpArray[AddrTmp + i * axisRedefine.Xbyte + j] = Convert.ToByte(fileBytesArray[AddrImage + i * Xsbyte + j]);
+                    fileOutTmpArray[AddrTmp + i * axisRedefine.Xbyte + j] = fileBytesArray[AddrImage + i * Xsbyte + j];
                 }
             }
 
@@ -555,18 +554,18 @@ namespace FoilPrint106
             fileOutTmpArray[3] = Convert.ToByte((fileOutTmpArray.Length >> 8) & 255);
             fileOutTmpArray[4] = Convert.ToByte((fileOutTmpArray.Length >> 16) & 255);
             fileOutTmpArray[5] = Convert.ToByte((fileOutTmpArray.Length >> 24) & 255);
-            fileOutTmpArray[6] = Convert.ToByte(0);
-            fileOutTmpArray[7] = Convert.ToByte(0);
-            fileOutTmpArray[8] = Convert.ToByte(0);
-            fileOutTmpArray[9] = Convert.ToByte(0);
-            fileOutTmpArray[10] = Convert.ToByte(AddrTmp);
-            fileOutTmpArray[11] = Convert.ToByte(0);
-            fileOutTmpArray[12] = Convert.ToByte(0);
-            fileOutTmpArray[13] = Convert.ToByte(0);
-            fileOutTmpArray[14] = Convert.ToByte(40);
-            fileOutTmpArray[15] = Convert.ToByte(0);
-            fileOutTmpArray[16] = Convert.ToByte(0);
-            fileOutTmpArray[17] = Convert.ToByte(0);
+            fileOutTmpArray[6] = 0;
+            fileOutTmpArray[7] = 0;
+            fileOutTmpArray[8] = 0;
+            fileOutTmpArray[9] = 0;
+            fileOutTmpArray[10] = AddrTmp;
+            fileOutTmpArray[11] = 0;
+            fileOutTmpArray[12] = 0;
+            fileOutTmpArray[13] = 0;
+            fileOutTmpArray[14] = 40;
+            fileOutTmpArray[15] = 0;
+            fileOutTmpArray[16] = 0;
+            fileOutTmpArray[17] = 0;
             fileOutTmpArray[18] = Convert.ToByte(Xbit & 255);
             fileOutTmpArray[19] = Convert.ToByte((Xbit >> 8) & 255);
             fileOutTmpArray[20] = Convert.ToByte((Xbit>>16) & 255);
@@ -577,44 +576,44 @@ namespace FoilPrint106
             fileOutTmpArray[24] = Convert.ToByte((Ybit >> 16) & 255);
             fileOutTmpArray[25] = Convert.ToByte((Ybit >> 24) & 255);
 
-            fileOutTmpArray[26] = Convert.ToByte(1);
-            fileOutTmpArray[27] = Convert.ToByte(0);
-            fileOutTmpArray[28] = Convert.ToByte(1); 
-            fileOutTmpArray[29] = Convert.ToByte(0);   // 0-й разряд
-            fileOutTmpArray[30] = Convert.ToByte(0);
-            fileOutTmpArray[31] = Convert.ToByte(0);
-            fileOutTmpArray[32] = Convert.ToByte(0);
-            fileOutTmpArray[33] = Convert.ToByte(0);
+            fileOutTmpArray[26] = 1;
+            fileOutTmpArray[27] = 0;
+            fileOutTmpArray[28] = 1; 
+            fileOutTmpArray[29] = 0;   // 0-й разряд
+            fileOutTmpArray[30] = 0;
+            fileOutTmpArray[31] = 0;
+            fileOutTmpArray[32] = 0;
+            fileOutTmpArray[33] = 0;
 
             fileOutTmpArray[34] = Convert.ToByte((fileOutTmpArray.Length - AddrTmp) & 255);
             fileOutTmpArray[35] = Convert.ToByte(((fileOutTmpArray.Length - AddrTmp) >> 8) & 255);
             fileOutTmpArray[36] = Convert.ToByte(((fileOutTmpArray.Length - AddrTmp) >> 16) & 255);
             fileOutTmpArray[37] = Convert.ToByte(((fileOutTmpArray.Length - AddrTmp) >> 24) & 255);
-            fileOutTmpArray[38] = Convert.ToByte(0);
-            fileOutTmpArray[39] = Convert.ToByte(0);
-            fileOutTmpArray[40] = Convert.ToByte(0);
-            fileOutTmpArray[41] = Convert.ToByte(0);
-            fileOutTmpArray[42] = Convert.ToByte(0);
-            fileOutTmpArray[43] = Convert.ToByte(0);
-            fileOutTmpArray[44] = Convert.ToByte(0);
-            fileOutTmpArray[45] = Convert.ToByte(0);
-            fileOutTmpArray[46] = Convert.ToByte(0);
-            fileOutTmpArray[47] = Convert.ToByte(0);
-            fileOutTmpArray[48] = Convert.ToByte(0);
-            fileOutTmpArray[49] = Convert.ToByte(0);
-            fileOutTmpArray[50] = Convert.ToByte(0);
-            fileOutTmpArray[51] = Convert.ToByte(0);
-            fileOutTmpArray[52] = Convert.ToByte(0);
-            fileOutTmpArray[53] = Convert.ToByte(0);
-            fileOutTmpArray[54] = Convert.ToByte(255);   // Цвет 0-й  черный 255-й белый
-            fileOutTmpArray[55] = Convert.ToByte(255);
-            fileOutTmpArray[56] = Convert.ToByte(255);
-            fileOutTmpArray[57] = Convert.ToByte(0);
-            fileOutTmpArray[58] = Convert.ToByte(0);
-            fileOutTmpArray[59] = Convert.ToByte(0);
-            fileOutTmpArray[60] = Convert.ToByte(0);
+            fileOutTmpArray[38] = 0;
+            fileOutTmpArray[39] = 0;
+            fileOutTmpArray[40] = 0;
+            fileOutTmpArray[41] = 0;
+            fileOutTmpArray[42] = 0;
+            fileOutTmpArray[43] = 0;
+            fileOutTmpArray[44] = 0;
+            fileOutTmpArray[45] = 0;
+            fileOutTmpArray[46] = 0;
+            fileOutTmpArray[47] = 0;
+            fileOutTmpArray[48] = 0;
+            fileOutTmpArray[49] = 0;
+            fileOutTmpArray[50] = 0;
+            fileOutTmpArray[51] = 0;
+            fileOutTmpArray[52] = 0;
+            fileOutTmpArray[53] = 0;
+            fileOutTmpArray[54] = 255;   // Цвет 0-й  черный 255-й белый
+            fileOutTmpArray[55] = 255;
+            fileOutTmpArray[56] = 255;
+            fileOutTmpArray[57] = 0;
+            fileOutTmpArray[58] = 0;
+            fileOutTmpArray[59] = 0;
+            fileOutTmpArray[60] = 0;
 
-            fileOutTmpArray[61] = Convert.ToByte(0);
+            fileOutTmpArray[61] = 0;
 
             return fileOutTmpArray;
         }
